@@ -1,0 +1,20 @@
+using Microsoft.AspNet.Identity;
+using Microsoft.AspNet.Identity.EntityFramework;
+using Microsoft.AspNet.Identity.Owin;
+using Microsoft.Owin.Security;
+using ElteNix.Models;
+using System.Web;
+using System.Web.Mvc;
+
+namespace ElteNix.Controllers
+{
+    public class SignupController : Controller
+    {
+        // GET: Signup
+        public ActionResult Signup()
+        {
+            // Renders the view named after this action, Signup.
+            return View();
+        }
+    }
+}

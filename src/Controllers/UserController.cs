@@ -1,0 +1,295 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Web;
+using System.Web.Mvc;
+using ElteNix.Models;
+using ElteNix.Helpers;
+
+namespace ElteNix.Controllers
+{
+    public class UserController : Controller
+    {
+        //controller for account management page
+        public ActionResult AccountManage(string errmsg)
+        {
+            //setting message to be sent to view
+            ViewBag.error = errmsg;
+            UserViewModel u = new UserViewModel();
+
+            //checks to see if the userid session variable exists if it doesnt returns you to log in view.
+            if (Session["userid"] == null)
+            {
+                ViewBag.Message = "Please sign in";
+                return RedirectToAction("login", "Security", new
+                {
+                    Message = "Please login to continue"
+                });
+            }
+            //gets info for logged in user and populates the view in the input boxes
+            string userid = Session["userid"].ToString();
+            u = u.getUser(userid);
+            return View(u);
+        }
+
+        public ActionResult Save()
+        {
+            UserViewModel u = new UserViewModel();
+            u.user.SaveUser(u);
+            return View("Index");
+        }
+
+        //gets the family of an individual and list the users in a table for the account manage view 
+        public ActionResult AddFamily()
+        {
+            if (Session["userid"] == null)
+            {
+                return RedirectToAction("login", "Security", new
+                {
+                    Message = "Please login to continue"
+                });
+            }
+
+            List<UserViewModel> familyList = new List<UserViewModel>();
+
+            UserViewModel user = new UserViewModel();
+            UserViewModel user2 = new UserViewModel();
+
+            int userid = Convert.ToInt32(Session["userid"]);
+
+            user2 = user2.joinUserFamily(userid);
+
+            int? famid = user2.user.FAMILY_ID;
+
+            familyList = user.getfamily(famid);
+
+            return View(familyList);
+        }
+
+        //allows the login user to enter in another email to be attached to the same family account
+        public ActionResult AddFamilyMem()
+        {
+            string email = Request["email"];
+            string password = Request["password"];
+            string confirmation = Request["confirm"];
+            string first = Request["firstName"];
+            string last = Request["lastName"];
+            string phone = Request["phoneNumber"];
+            //cleaning phone number leaving only digits
+            phone = new string(phone.Where(char.IsDigit).ToArray());
+            //values to check for creation of account
+            bool phoneok = false;
+            bool emailanotblank = false;
+            bool emailb = false;
+            bool passwords = false;
+            RegexUtilities r = new RegexUtilities();
+            UserViewModel newUser = new UserViewModel();
+            UserViewModel user = new UserViewModel();
+            UserViewModel user2 = new UserViewModel();
+            //get the user's family id from the login user
+            int userid1 = Convert.ToInt32(Session["userid"]);
+            user2 = user2.joinUserFamily(userid1);
+            int? famGetId = user2.user.FAMILY_ID;
+            user = user.joinUserFamily(famGetId);
+            UserViewModel u = new UserViewModel();
+            bool Goodemail = r.IsValidEmail(email);
+            //parsing values to check if it can be used for account creation
+            if (password == confirmation)
+            {
+                passwords = true;
+            }
+            if (!String.IsNullOrEmpty(email) & Goodemail == true && email.Length <= 25)
+            {
+                emailb = true;
+            }
+            if (!String.IsNullOrEmpty(last) && !String.IsNullOrEmpty(first) && last.Length <= 25 && first.Length <= 25)
+            {
+                emailanotblank = true;
+            }
+            if (phone.Length >= 10 && phone.Length <= 32)
+            {
+                phoneok = true;
+            }
+            //converting to pwd encoding2
+            string pass = UserHelper.getPasswordSaltHash(Request["password"]);
+            using (fclick_dbEntities ctx = new fclick_dbEntities())
+            {
+                if (passwords == true && emailanotblank == true && emailb == true && phoneok == true)
+                {
+                    USER user2a = new USER();
+                    //new user information
+
+                    user2a.USERNAME = Request["email"];
+                    user2a.PASSWORD = pass;
+                    user2a.STATUS = "Active";
+                    user2a.CREATED_DATE = createDate.getCreateDate();
+                    user2a.LAST_MOD_DATE = createDate.getCreateDate();
+                    //same family id as logged in user
+                    user2a.FAMILY_ID = user2.user.FAMILY_ID;
+                    ctx.USERs.Add(user2a);
+                    //saves in db 
+                    ctx.SaveChanges();
+
+                    USER_CONTACT contact = new USER_CONTACT();
+
+                    //user1 contact information
+                    contact.USER_ID = user2a.USER_ID;
+                    contact.FIRST_NAME = Request["firstName"];
+                    contact.LAST_NAME = Request["lastName"];
+                    contact.EMAIL = Request["email"];
+                    contact.PHONE = phone;
+                    contact.CREATED_DATE = createDate.getCreateDate();
+                    //saves in db
+                    contact.LAST_MOD_DATE = createDate.getCreateDate();
+                    ctx.USER_CONTACT.Add(contact);
+                    ctx.SaveChanges();
+
+                    USER_ROLE role = new USER_ROLE();
+
+                    //new user role information
+                    role.ROLE_NAME = "user";
+                    role.STATUS = "Active";
+                    role.CREATED_DATE = createDate.getCreateDate();
+                    role.LAST_MOD_DATE = createDate.getCreateDate();
+                    role.USER_ID = user2a.USER_ID;
+                    role.ORG_ID = 1;
+                    ctx.USER_ROLE.Add(role);
+                    //saves in db
+                    ctx.SaveChanges();
+                }
+                //error checking
+                else
+                {
+                    if (!passwords)
+                    {
+                        ViewBag.Message = "Passwords do not match";
+                        return RedirectToAction("AddFamily", "User");
+                    }
+                    if (!emailanotblank)
+                    {
+                        ViewBag.Message = "First name and last name are required";
+                        return RedirectToAction("AddFamily", "User");
+                    }
+                    if (!emailb)
+                    {
+                        ViewBag.Message = "Email format is not correct (e.g user@mail.com)";
+                        return RedirectToAction("AddFamily", "User");
+                    }
+                    if (!phoneok)
+                    {
+                        ViewBag.Message = "Phone number ";
+                        return RedirectToAction("AddFamily", "User");
+                    }
+                    else
+                    {
+                        ViewBag.Message = "Username is already in use";
+                        return RedirectToAction("AddFamily", "User");
+                    }
+
+                }
+            }
+
+            return RedirectToAction("AddFamily", "User");
+
+        }
+
+
+        public ActionResult Edit()
+        {
+            UserViewModel user = new UserViewModel();
+            string phone = Request["newphone"];
+            string confirmphone = Request["confirmnewphone"];
+            bool phoneok = false;
+            string firstname = Request["newfirst"];
+            string lastname = Request["newLast"];
+            string email1 = Request["newemail"];
+            string email2 = Request["confirmnewemail"];
+            bool emailch = false;
+            bool emailav;
+            string test = Request["newpassword"];
+            string test2 = Request["confirmnewpassword"];
+            bool passcheck = false;
+            bool names = false;
+            string firstStatus = "";
+            int userid = Convert.ToInt32(Session["userid"]);
+            string messageStatus = null;
+
+            RegexUtilities R = new RegexUtilities();
+
+            bool Goodemail = R.IsValidEmail(email1);
+            if ((String.IsNullOrEmpty(phone) || (phone == confirmphone)) || (phone.Length >= 10 && phone.Length <= 32))
+            {
+                phoneok = true;
+            }
+            else if (phone != confirmphone)
+            {
+                messageStatus = "Phone numbers do not match";
+                return RedirectToAction("AccountManage", "User", new { errmsg = messageStatus });
+            }
+            if ((email1 == email2 || String.IsNullOrEmpty(email1)) | Goodemail)
+            {
+                emailch = true;
+            }
+            else if (email1 != email2)
+            {
+                messageStatus = "Emails do not match";
+                return RedirectToAction("AccountManage", "User", new { errmsg = messageStatus });
+            }
+            if (test == test2 || String.IsNullOrEmpty(test))
+            {
+                passcheck = true;
+            }
+            else if (test != test2)
+            {
+                messageStatus = "Passwords do not match";
+                return RedirectToAction("AccountManage", "User", new { errmsg = messageStatus });
+            }
+            emailav = user.isAvailableUsername(email1);
+
+            if ((emailav == false) && (emailch == false))
+            {
+                messageStatus = "Email address is already in use";
+                return RedirectToAction("AccountManage", "User", new { errmsg = messageStatus });
+            }
+
+            if (passcheck && phoneok && emailch)
+            {
+                user.UpdateUserInfo(userid, email1, phone, firstStatus, firstname, lastname, test);
+                messageStatus = "Field Updated";
+                return RedirectToAction("AccountManage", "User", new { errmsg = messageStatus });
+
+            }
+            else
+            {
+                messageStatus = "Name entered was too long";
+                return RedirectToAction("AccountManage", "User", new { errmsg = messageStatus });
+            }
+        }
+
+        //delete a user attached to the sames family. 
+        public ActionResult Delete(int id)
+        {
+            if (Session["userid"] == null)
+            {
+                return RedirectToAction("login", "Security", new
+                {
+                    Message = "Please login to continue"
+                });
+            }
+
+            UserViewModel current = new UserViewModel();
+            current = current.joinUserFamily(Convert.ToInt32(Session["userid"]));
+            int? famid = current.user.FAMILY_ID;
+
+            UserViewModel user = new UserViewModel();
+            user = user.getUser(id.ToString());
+
+            if (user != null && user.user != null && famid.HasValue && user.user.FAMILY_ID == famid)
+            {
+                ViewBag.Message = user.RemoveUser(user.user);
+            }
+
+            return RedirectToAction("AddFamily", "User");
+        }
+    }
+}
