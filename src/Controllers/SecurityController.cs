@@ -48,7 +48,7 @@ namespace ElteNix.Controllers
             string validatedPassword = UserHelper.getPasswordSaltHash(pw);
             
             // insert into the database first and last name, email, phone number
-            using (fclick_dbEntities entities = new fclick_dbEntities())
+            using (pellavan_dbEntities entities = new pellavan_dbEntities())
             {
                 avail = uvm.isAvailableUsername(email);
                 if (avail == true && matchPw == true && validemail == true && validPhoneNum == true && !string.IsNullOrEmpty(lastName) && !string.IsNullOrEmpty(firstName) && firstName.Length <= 30 && lastName.Length <= 30)
@@ -174,7 +174,7 @@ namespace ElteNix.Controllers
 
 
             //Hashing the password entered for comparison to database value
-            using (fclick_dbEntities entities = new fclick_dbEntities())
+            using (pellavan_dbEntities entities = new pellavan_dbEntities())
             {
 
             if (entities.USERs.Any(u => u.USERNAME == username))
@@ -189,7 +189,7 @@ namespace ElteNix.Controllers
                 }
 
             //Pulling user role based off of username
-            using (fclick_dbEntities entities = new fclick_dbEntities())
+            using (pellavan_dbEntities entities = new pellavan_dbEntities())
             {
                userRole.ROLE_NAME  =  (from r in entities.USER_ROLE join u in entities.USERs on r.USER_ID equals u.USER_ID where u.USERNAME == username select r.ROLE_NAME).FirstOrDefault();
             }

@@ -112,7 +112,7 @@ namespace ElteNix.Controllers
             }
             //converting to pwd encoding2
             string pass = UserHelper.getPasswordSaltHash(Request["password"]);
-            using (fclick_dbEntities ctx = new fclick_dbEntities())
+            using (pellavan_dbEntities ctx = new pellavan_dbEntities())
             {
                 if (passwords == true && emailanotblank == true && emailb == true && phoneok == true)
                 {

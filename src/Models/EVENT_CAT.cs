@@ -45,7 +45,7 @@ namespace ElteNix.Models
         public int insertEventCat(EVENT_CAT evtCat)
         {
             int saveStatus = 0;
-            using (fclick_dbEntities db = new fclick_dbEntities())
+            using (pellavan_dbEntities db = new pellavan_dbEntities())
             {
                 EVENT_CAT newEvtCat = new EVENT_CAT
                 {
@@ -72,7 +72,7 @@ namespace ElteNix.Models
         public int updateEventCat(EVENT_CAT evtCat)
         {
             int saveStatus = 0;
-            using (fclick_dbEntities db = new fclick_dbEntities())
+            using (pellavan_dbEntities db = new pellavan_dbEntities())
             {
                 EVENT_CAT newEvtCat = new EVENT_CAT();
                 // Null or empty strings leave the field at its default instead of copying a blank
@@ -118,7 +118,7 @@ namespace ElteNix.Models
         {
             List<EVENT_CAT> evtCats = new List<EVENT_CAT>();
 
-            using (fclick_dbEntities db = new fclick_dbEntities())
+            using (pellavan_dbEntities db = new pellavan_dbEntities())
             {
                 // STATUS is a string, so this is the database's text order, not a numeric rank.
                 evtCats = db.EVENT_CAT.OrderBy(ec => ec.STATUS).ToList();

@@ -32,7 +32,7 @@ namespace ElteNix.Models
         #region insert eventSignUp
         public int InsertEventSignUp(EVENT_SIGNUP signUp) {
             int saveStatus = 0;
-            using (fclick_dbEntities db = new fclick_dbEntities()) {
+            using (pellavan_dbEntities db = new pellavan_dbEntities()) {
                 // Only ids and fields are copied; SIGNUP_ID and the EVENT and USER navigation
                 // properties are not. Both dates are stamped from createDate.
                 EVENT_SIGNUP newEvtSU = new EVENT_SIGNUP
@@ -56,7 +56,7 @@ namespace ElteNix.Models
         #region update event signup
         public int UpdateEventSignUp(EVENT_SIGNUP evtSU) {
             int saveStatus = 0;
-            using (fclick_dbEntities db = new fclick_dbEntities()) {
+            using (pellavan_dbEntities db = new pellavan_dbEntities()) {
                 EVENT_SIGNUP newEvtSU = new EVENT_SIGNUP();
 
                 // Zero passes these checks; only negative ids and guest counts are skipped and

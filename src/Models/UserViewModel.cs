@@ -57,6 +57,26 @@ namespace ElteNix.Models
             }
         }
         //****************
+        //GET FAMILY MEMBERS
+        //****************
+        public List<UserViewModel> getfamily(int? id)
+        {
+            List<UserViewModel> results = new List<UserViewModel>();
+
+            using (pellavan_dbEntities db = new pellavan_dbEntities())
+            {
+                results = db.USER_CONTACT
+                    .Join(db.USERs,
+                    uc => uc.USER_ID,
+                    u => u.USER_ID,
+                    (uc, u) => new { uc, u })
+                    .Where(uc => uc.u.FAMILY_ID == id)
+                    .Select(vm => new UserViewModel { user = vm.u, contact = vm.uc }).ToList();
+            }
+
+            return results;
+        }
+        //****************
         //RESET PASSWORD (EXISTS)
         //****************
         public void resetpw(string username, string pw, string confirmpw)

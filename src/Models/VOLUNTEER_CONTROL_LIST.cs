@@ -1,5 +1,4 @@
  using ElteNix.Helpers;
-using ElteNix.Repo;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
