@@ -17,7 +17,7 @@ namespace ElteNix.Controllers
             if (Session["userid"] == null)
             {
                 ViewBag.Message = "Please sign in";
-                return RedirectToAction("login", "Security", new { param = "Please login to continue" });
+                return RedirectToAction("Login", "Security", new { msg = "Please login to continue" });
             }
             else
             {
@@ -33,7 +33,7 @@ namespace ElteNix.Controllers
             if (Session["userid"] == null)
             {                
                 ViewBag.Message = "Please sign in";
-                return RedirectToAction("login", "Security", new { param = "Please login to continue" });
+                return RedirectToAction("Login", "Security", new { msg = "Please login to continue" });
             }
             else
             {
@@ -91,7 +91,7 @@ namespace ElteNix.Controllers
             if (Session["userid"] == null)
             {
                 ViewBag.Message = "Please sign in";
-                return RedirectToAction("login", "Security", new { param = "Please login to continue" });
+                return RedirectToAction("Login", "Security", new { msg = "Please login to continue" });
             }
             else
             {
@@ -153,7 +153,7 @@ namespace ElteNix.Controllers
             if (Session["userid"] == null)
             {
                 ViewBag.Message = "Please sign in";
-                return RedirectToAction("login", "Security", new { param = "Please login to continue" });
+                return RedirectToAction("Login", "Security", new { msg = "Please login to continue" });
             }
             else
             {
@@ -169,7 +169,7 @@ namespace ElteNix.Controllers
             if (Session["userid"] == null)
             {
                 ViewBag.Message = "Please sign in";
-                return RedirectToAction("login", "Security", new { param = "Please login to continue" });
+                return RedirectToAction("Login", "Security", new { msg = "Please login to continue" });
             }
             else
             {
@@ -213,7 +213,7 @@ namespace ElteNix.Controllers
             if (Session["userid"] == null)
             {
                 ViewBag.Message = "Please sign in";
-                return RedirectToAction("login", "Security", new { param = "Please login to continue" });
+                return RedirectToAction("Login", "Security", new { msg = "Please login to continue" });
             }
             else
             {
@@ -269,7 +269,7 @@ namespace ElteNix.Controllers
             if (Session["userid"] == null)
             {
                 ViewBag.Message = "Please sign in";
-                return RedirectToAction("login", "Security", new { param = "Please login to continue" });
+                return RedirectToAction("Login", "Security", new { msg = "Please login to continue" });
             }
             else
             {

@@ -21,9 +21,9 @@ namespace ElteNix.Controllers
             if (Session["userid"] == null)
             {
                 ViewBag.Message = "Please sign in";
-                return RedirectToAction("login", "Security", new
+                return RedirectToAction("Login", "Security", new
                 {
-                    Message = "Please login to continue"
+                    msg = "Please login to continue"
                 });
             }
             //gets info for logged in user and populates the view in the input boxes
@@ -44,9 +44,9 @@ namespace ElteNix.Controllers
         {
             if (Session["userid"] == null)
             {
-                return RedirectToAction("login", "Security", new
+                return RedirectToAction("Login", "Security", new
                 {
-                    Message = "Please login to continue"
+                    msg = "Please login to continue"
                 });
             }
 
@@ -271,9 +271,9 @@ namespace ElteNix.Controllers
         {
             if (Session["userid"] == null)
             {
-                return RedirectToAction("login", "Security", new
+                return RedirectToAction("Login", "Security", new
                 {
-                    Message = "Please login to continue"
+                    msg = "Please login to continue"
                 });
             }
 

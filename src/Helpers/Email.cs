@@ -25,7 +25,6 @@ namespace ElteNix.Helpers
                     MailMessage mailer = new MailMessage(WebConfigurationManager.AppSettings["ElteNix.Test.Email.Address"],
                         to);
 
-                    mailer.BodyTransferEncoding = TransferEncoding.QuotedPrintable;
                     mailer.Subject = subject;
                     mailer.Body = message;
                     mailer.IsBodyHtml = true;
