@@ -79,6 +79,22 @@ namespace ElteNix.Tests
             return email;
         }
 
+        /// <summary>Saves a category through Events/SaveCategory and returns its id.</summary>
+        public int Category(string name, string status = "Active", string vclList = "")
+        {
+            Body(Post("/Events/SaveCategory", "name", name, "description", name + " desc", "status", status, "vclList", vclList));
+            return int.Parse(Sql("select max(EVENT_CAT_ID) from EVENT_CAT where EVENT_CAT_NAME = '" + name + "';"));
+        }
+
+        /// <summary>Saves an event through Events/SaveEvent (a new one when id is 0) and returns its id.</summary>
+        public int Event(string name, int category, string start = "2030-03-01T10:00", string end = "2030-03-01T12:00", int id = 0)
+        {
+            Assert.Equal("/Events", Location(Post("/Events/SaveEvent", "eventId", id.ToString(), "eventName", name, "eventCategory", category.ToString(),
+                "eventDescription", name + " desc", "eventStartDate", start, "eventEndDate", end, "eventMinParticipants", "2",
+                "eventMaxParticipants", "9", "eventIsNeed", "1", "eventVLC", "0")));
+            return int.Parse(Sql("select max(EVENT_ID) from EVENT where NAME = '" + name + "';"));
+        }
+
         /// <summary>A new address, short enough for every check of the program (25 characters).</summary>
         public static string Email()
         {

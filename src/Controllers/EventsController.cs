@@ -142,6 +142,7 @@ namespace ElteNix.Controllers
             _event.MAX_PARTICIPANTS = int.Parse(Request["eventMaxParticipants"]);
             _event.NEED_FLAG = Request["eventIsNeed"] == "1";
             _event.VCL_ID = int.Parse(Request["eventVLC"]);
+            _event.EVENT_ID = string.IsNullOrEmpty(Request["eventId"]) ? 0 : int.Parse(Request["eventId"]);
 
             retVal = _event.SaveEvent(_event);
 
