@@ -206,7 +206,7 @@ namespace ElteNix.Controllers
 
             int retVal = eCat.saveEventCat(vm.eventCat);            
 
-            return View("CategoryDashboard");
+            return View("CategoryDashboard", eCat.getAllCategories());
         }
 
         public ActionResult VCLDashboard()
@@ -247,7 +247,7 @@ namespace ElteNix.Controllers
             vm.VCL.LIST_DESC = Request["list_desc"];            
             vm.VCL.STATUS = Request["status"];
 
-            System.Collections.Specialized.NameValueCollection nv = Request.ServerVariables;
+            System.Collections.Specialized.NameValueCollection nv = Request.Form;
             string[] allKeyAry = nv.AllKeys;
             for (int i = 0; i < allKeyAry.Length; i++)
             {
@@ -258,11 +258,12 @@ namespace ElteNix.Controllers
                     VCL_MEMBERS member = new VCL_MEMBERS();
                     member.STATUS = "Active";
                     member.USER_ID = int.Parse(s[2]);
+                    vm.VCLMembers.Add(member);
                 }
             }
             vm.saveVCLList(vm);
 
-            return View("VCLDashboard");
+            return View("VCLDashboard", vm.getVCLs());
         }
 
         public ActionResult UserEvents()

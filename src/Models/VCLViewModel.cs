@@ -54,6 +54,11 @@ namespace ElteNix.Models
 
             VOLUNTEER_CONTROL_LIST VCLdal = new VOLUNTEER_CONTROL_LIST();
             int vclId = VCLdal.saveVCL(vcl.VCL);
+            foreach (VCL_MEMBERS member in vcl.VCLMembers)
+            {
+                member.VCL_ID = vclId;
+            }
+            saveSuccess = new VCL_MEMBERS().saveVCLMembers(vcl) == 1;
 
             return saveSuccess;
         }
