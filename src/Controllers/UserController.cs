@@ -32,9 +32,8 @@ namespace ElteNix.Controllers
             return View(u);
         }
 
-        public ActionResult Save()
+        public ActionResult Save(UserViewModel u)
         {
-            UserViewModel u = new UserViewModel();
             u.user.SaveUser(u);
             return View("Index");
         }
