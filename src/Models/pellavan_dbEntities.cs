@@ -8,6 +8,8 @@ namespace ElteNix.Models
         public pellavan_dbEntities()
             : base("name=pellavan_dbEntities")
         {
+            // Entities are read after their context is disposed (views, the search API): no lazy-loading proxies.
+            Configuration.ProxyCreationEnabled = false;
         }
 
         protected override void OnModelCreating(DbModelBuilder modelBuilder)
