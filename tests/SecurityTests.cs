@@ -78,7 +78,8 @@ namespace ElteNix.Tests
 
             string mail = System.IO.File.ReadAllText(System.Environment.GetEnvironmentVariable("ELTENIX_MAIL_LOG"));
             mail = mail.Substring(mail.LastIndexOf("To: " + email));
-            string temp = Regex.Match(mail, "Your temporary password is: (\\S{8})").Groups[1].Value;
+            // The sink prints each line as a Python bytes literal, which escapes backslashes and quotes.
+            string temp = Regex.Replace(Regex.Match(mail, "Your temporary password is: (.*)['\"]\r?\n").Groups[1].Value, "\\\\(.)", "$1");
             Assert.Equal(8, temp.Length);
 
             Assert.Contains("Invalid Login Credentials", Site.Body(site.Login(email, "pw1")));

@@ -107,7 +107,7 @@ namespace ElteNix.Models
             string tempPw = Helpers.UserHelper.createTempPassword(8, 0);
             sb.AppendLine(string.Format("Your ElteNix password has been reset."));
             sb.AppendLine(Environment.NewLine);
-            sb.AppendLine(string.Format("Your temporary password is: " + tempPw));
+            sb.AppendLine(string.Format("Your temporary password is: {0}", tempPw));
             body = sb.ToString();
 
             string subject = "ElteNix Reset Password";
