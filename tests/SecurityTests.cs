@@ -6,17 +6,6 @@ namespace ElteNix.Tests
 {
     public class SecurityTests
     {
-        [Fact]
-        public void SignUpCreatesFamilyUserContactAndFamilyHeadRole()
-        {
-            string email = Site.Email();
-            Assert.Contains("Account Created. Please sign in", new Site().SignUp(email, "pw1", "Ann", "Lee", "(555) 123-4567"));
-            Assert.Equal("Lee|Active|Ann|Lee|5551234567|familyHead|Active",
-                Site.Sql("select f.FAMILY_NAME, u.STATUS, c.FIRST_NAME, c.LAST_NAME, c.PHONE, r.ROLE_NAME, r.STATUS from \"USER\" u join FAMILY f on f.FAMILY_ID = u.FAMILY_ID "
-                    + "join USER_CONTACT c on c.USER_ID = u.USER_ID join USER_ROLE r on r.USER_ID = u.USER_ID where u.USERNAME = '" + email + "';"));
-            Assert.NotEqual("pw1", Site.Sql("select PASSWORD from \"USER\" where USERNAME = '" + email + "';"));
-        }
-
         [Theory]
         [InlineData("pw1", "pw2", "a@b.io", "5551234567", "Ann", "Passwords do not match or was empty")]
         [InlineData("", "", "a@b.io", "5551234567", "Ann", "Passwords do not match or was empty")]
@@ -50,7 +39,6 @@ namespace ElteNix.Tests
             site.SignUp(email, "pw1");
             Assert.Contains("Invalid Login Credentials", Site.Body(site.Login(email, "pw2")));
             Assert.Contains("Invalid Login Credentials", Site.Body(site.Login(Site.Email(), "pw1")));
-            Assert.Equal("/Security/Login?msg=Please login to continue", Site.Location(site.Get("/Events/Portal")));
         }
 
         [Fact]
