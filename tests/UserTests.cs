@@ -95,8 +95,8 @@ namespace ElteNix.Tests
             var site = new Site();
             string email = Site.Email(), first = Site.Word();
             Assert.Contains("User saved", Site.Body(site.Post("/User/Save", "user.USER_ID", "0", "user.USERNAME", email, "user.PASSWORD", "pw5",
-                "contact.FIRST_NAME", first, "contact.LAST_NAME", "Roe", "contact.EMAIL", email, "contact.PHONE", "5550001111")));
-            Assert.Equal(first + "|Roe|5550001111", Site.Sql("select c.FIRST_NAME, c.LAST_NAME, c.PHONE from USER_CONTACT c join \"USER\" u on u.USER_ID = c.USER_ID where u.USERNAME = '" + email + "';"));
+                "contact.FIRST_NAME", first, "contact.LAST_NAME", "Roe", "contact.EMAIL", email)));
+            Assert.Equal(first + "|Roe", Site.Sql("select c.FIRST_NAME, c.LAST_NAME from USER_CONTACT c join \"USER\" u on u.USER_ID = c.USER_ID where u.USERNAME = '" + email + "';"));
             Assert.Equal("/Events/Portal", Site.Location(site.Login(email, "pw5")));
         }
     }

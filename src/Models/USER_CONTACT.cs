@@ -70,7 +70,7 @@ namespace ElteNix.Models
                     addContact.EMAIL = contact.EMAIL;
 
                 }
-                if (!string.IsNullOrEmpty(contact.PHONE.ToString()))
+                if (!string.IsNullOrEmpty(contact.PHONE))
                 {
                     addContact.PHONE = contact.PHONE;
                 }
