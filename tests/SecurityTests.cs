@@ -61,17 +61,21 @@ namespace ElteNix.Tests
             var site = new Site();
             string email = Site.Email();
             site.SignUp(email, "pw1");
-            Assert.Contains("An email has been sent with a temporary password",
-                Site.Body(site.Post("/Security/resetpw", "email", email, "confirm", email)));
+            // About one Mono password in twenty held "<a" or "&#", which the login refused with a 500: reset forty times.
+            for (int i = 0; i < 40; i++)
+            {
+                Assert.Contains("An email has been sent with a temporary password",
+                    Site.Body(site.Post("/Security/resetpw", "email", email, "confirm", email)));
 
-            string mail = System.IO.File.ReadAllText(System.Environment.GetEnvironmentVariable("ELTENIX_MAIL_LOG"));
-            mail = mail.Substring(mail.LastIndexOf("To: " + email));
-            // The sink prints each line as a Python bytes literal, which escapes backslashes and quotes.
-            string temp = Regex.Replace(Regex.Match(mail, "Your temporary password is: (.*)['\"]\r?\n").Groups[1].Value, "\\\\(.)", "$1");
-            Assert.Equal(8, temp.Length);
+                string mail = System.IO.File.ReadAllText(System.Environment.GetEnvironmentVariable("ELTENIX_MAIL_LOG"));
+                mail = mail.Substring(mail.LastIndexOf("To: " + email));
+                // The sink prints each line as a Python bytes literal, which escapes backslashes and quotes.
+                string temp = Regex.Replace(Regex.Match(mail, "Your temporary password is: (.*)['\"]\r?\n").Groups[1].Value, "\\\\(.)", "$1");
+                Assert.Equal(8, temp.Length);
 
-            Assert.Contains("Invalid Login Credentials", Site.Body(site.Login(email, "pw1")));
-            Assert.Equal("/Events/Portal", Site.Location(site.Login(email, temp)));
+                Assert.Contains("Invalid Login Credentials", Site.Body(site.Login(email, "pw1")));
+                Assert.Equal("/Events/Portal", Site.Location(site.Login(email, temp)));
+            }
         }
 
         [Fact]

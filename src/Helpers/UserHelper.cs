@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Security.Cryptography;
 using System.Web.Configuration;
 using System.Web.Security;
@@ -32,7 +33,12 @@ namespace ElteNix.Helpers
         {
 
             string tempPassword = "";
-            tempPassword = Membership.GeneratePassword(passwordLength, numberOfSpecialCharacters);
+            // Mono's GeneratePassword, unlike .NET's, may return "<a" or "&#", which request validation refuses at login: draw again.
+            do
+            {
+                tempPassword = Membership.GeneratePassword(passwordLength, numberOfSpecialCharacters);
+            }
+            while (Regex.IsMatch(tempPassword, "<[a-zA-Z!/?]|&#"));
 
             return tempPassword;
         }
