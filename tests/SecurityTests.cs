@@ -72,10 +72,9 @@ namespace ElteNix.Tests
                 // The sink prints each line as a Python bytes literal, which escapes backslashes and quotes.
                 string temp = Regex.Replace(Regex.Match(mail, "Your temporary password is: (.*)['\"]\r?\n").Groups[1].Value, "\\\\(.)", "$1");
                 Assert.Equal(8, temp.Length);
-
-                Assert.Contains("Invalid Login Credentials", Site.Body(site.Login(email, "pw1")));
                 Assert.Equal("/Events/Portal", Site.Location(site.Login(email, temp)));
             }
+            Assert.Contains("Invalid Login Credentials", Site.Body(site.Login(email, "pw1")));
         }
 
         [Fact]
