@@ -103,11 +103,11 @@ namespace ElteNix.Controllers
                     _model.EVENT_ID = id;
                     _model.STATUS = "Active";
                     _model.InsertEventSignUp(_model);
-                    ViewBag.Message = "You are signed up";
+                    TempData["Message"] = "You are signed up";
                 }
                 else
                 {
-                    ViewBag.Message = "You are already signed up for this event.";
+                    TempData["Message"] = "You are already signed up for this event.";
                 }
                 return RedirectToAction("UserEvents");
 
@@ -127,6 +127,10 @@ namespace ElteNix.Controllers
         [HttpPost]
         public ActionResult SaveEvent()
         {
+            if (Session["userid"] == null)
+            {
+                return RedirectToAction("Login", "Security", new { msg = "Please login to continue" });
+            }
             EVENT _event = new EVENT();
             int retVal=0;
 
@@ -195,6 +199,10 @@ namespace ElteNix.Controllers
 
         public ActionResult SaveCategory()
         {
+            if (Session["userid"] == null)
+            {
+                return RedirectToAction("Login", "Security", new { msg = "Please login to continue" });
+            }
             EVENT_CAT eCat = new EVENT_CAT();
             eCat.EVENT_CAT_NAME = Request["name"];
             eCat.EVENT_CAT_DESC = Request["description"];
@@ -241,6 +249,10 @@ namespace ElteNix.Controllers
 
         public ActionResult SaveVCL()
         {
+            if (Session["userid"] == null)
+            {
+                return RedirectToAction("Login", "Security", new { msg = "Please login to continue" });
+            }
             VCLViewModel vm = new VCLViewModel();
             vm.VCL = new VOLUNTEER_CONTROL_LIST();
             vm.VCLMembers = new List<VCL_MEMBERS>();

@@ -28,7 +28,7 @@ namespace ElteNix.Models
             }
             else
             {
-                insertEventCat(evtCat);
+                evtCat.EVENT_CAT_ID = insertEventCat(evtCat);
             }
             saveStatus = evtCat.EVENT_CAT_ID;
 
@@ -74,9 +74,9 @@ namespace ElteNix.Models
             int saveStatus = 0;
             using (pellavan_dbEntities db = new pellavan_dbEntities())
             {
-                EVENT_CAT newEvtCat = new EVENT_CAT();
-                // Null or empty strings leave the field at its default instead of copying a blank
-                // value.
+                // An id with no stored row adds a new one, as VOLUNTEER_CONTROL_LIST.updateVCL does.
+                EVENT_CAT newEvtCat = db.EVENT_CAT.Find(evtCat.EVENT_CAT_ID) ?? db.EVENT_CAT.Add(new EVENT_CAT());
+                // Null or empty strings keep the stored value instead of copying a blank value.
                 if (!string.IsNullOrEmpty(evtCat.EVENT_CAT_NAME))
                 {
                     newEvtCat.EVENT_CAT_NAME = evtCat.EVENT_CAT_NAME;
@@ -105,7 +105,7 @@ namespace ElteNix.Models
 
                 // CREATED_DATE is taken from the argument here, not from createDate.
                 newEvtCat.CREATED_DATE = evtCat.CREATED_DATE;
-                db.EVENT_CAT.Add(newEvtCat);
+                newEvtCat.LAST_MOD_DATE = createDate.getCreateDate();
                 db.SaveChanges();
                 saveStatus = evtCat.EVENT_CAT_ID;
             }

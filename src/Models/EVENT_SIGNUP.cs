@@ -21,7 +21,7 @@ namespace ElteNix.Models
             if (events.eventSignUp.SIGNUP_ID > 0) {
                 UpdateEventSignUp(events.eventSignUp);
             } else {
-                InsertEventSignUp(events.eventSignUp);            
+                events.eventSignUp.SIGNUP_ID = InsertEventSignUp(events.eventSignUp);
             }
             saveStatus = events.eventSignUp.SIGNUP_ID;
 
@@ -57,10 +57,10 @@ namespace ElteNix.Models
         public int UpdateEventSignUp(EVENT_SIGNUP evtSU) {
             int saveStatus = 0;
             using (pellavan_dbEntities db = new pellavan_dbEntities()) {
-                EVENT_SIGNUP newEvtSU = new EVENT_SIGNUP();
+                EVENT_SIGNUP newEvtSU = db.EVENT_SIGNUP.Find(evtSU.SIGNUP_ID) ?? db.EVENT_SIGNUP.Add(new EVENT_SIGNUP());
 
                 // Zero passes these checks; only negative ids and guest counts are skipped and
-                // stay at their default of 0.
+                // keep the stored value.
                 if (evtSU.EVENT_ID >= 0) {
                     newEvtSU.EVENT_ID = evtSU.EVENT_ID;
                 }
@@ -76,8 +76,7 @@ namespace ElteNix.Models
                 {
                     newEvtSU.STATUS = evtSU.STATUS;
                 }
-                
-                db.EVENT_SIGNUP.Add(newEvtSU);
+                newEvtSU.LAST_MOD_DATE = createDate.getCreateDate();
                 db.SaveChanges();
                 saveStatus = newEvtSU.SIGNUP_ID;
             }

@@ -24,7 +24,7 @@ namespace ElteNix.Models
             // goes through the update path.
             if (vcl.VCL_ID != 0)
             {
-                updateVCL(vcl);
+                vcl.VCL_ID = updateVCL(vcl);
             }
             else
             {
@@ -79,8 +79,8 @@ namespace ElteNix.Models
                     updateVCL.ORG_ID = vcl.ORG_ID;
                 }
 
-                // An empty or null description or status keeps the stored value. Neither date is
-                // changed by an update.
+                // An empty or null description or status keeps the stored value. An update stamps
+                // LAST_MOD_DATE only.
                 if (!string.IsNullOrEmpty(vcl.LIST_DESC))
                 {
                     updateVCL.LIST_DESC = vcl.LIST_DESC;
@@ -91,6 +91,7 @@ namespace ElteNix.Models
                     updateVCL.STATUS = vcl.STATUS;
                 }
 
+                updateVCL.LAST_MOD_DATE = createDate.getCreateDate();
                 cntxt.SaveChanges();
                 vclId = updateVCL.VCL_ID;
             }

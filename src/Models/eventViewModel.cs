@@ -167,15 +167,19 @@ namespace ElteNix.Models
             bool result = false;
             using (pellavan_dbEntities db = new pellavan_dbEntities())
             {
-                // FirstOrDefault yields null for an unknown ID, and Remove then throws.
+                // FirstOrDefault yields null for an unknown ID, and false is returned.
                 EVENT_CAT eCatToRemove = (from e in db.EVENT_CAT
                                           where e.EVENT_CAT_ID == ID
                                           select e).FirstOrDefault();
+                if (eCatToRemove == null)
+                {
+                    return result;
+                }
 
                 db.EVENT_CAT.Remove(eCatToRemove);
                 db.SaveChanges();
-                // True is set only after SaveChanges returns; any failure surfaces as an
-                // exception, never as false.
+                // True is set only after SaveChanges returns; a failure to save surfaces as an
+                // exception.
                 result = true;
             }
             return result;
@@ -204,6 +208,10 @@ namespace ElteNix.Models
                 EVENT_CAT eCatToRemove = (from e in db.EVENT_CAT
                                           where e.EVENT_CAT_ID == ec.EVENT_CAT_ID
                                           select e).FirstOrDefault();
+                if (eCatToRemove == null)
+                {
+                    return result;
+                }
 
                 db.EVENT_CAT.Remove(eCatToRemove);
                 db.SaveChanges();
