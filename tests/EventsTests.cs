@@ -86,10 +86,18 @@ namespace ElteNix.Tests
         {
             var site = new Site();
             foreach (string page in new[] { "/Events/Portal", "/Events/Index", "/Events/Dashboard", "/Events/Signup/1", "/Events/UserEvents",
-                "/Events/CategoryDashboard", "/Events/VCLDashboard", "/User/AccountManage", "/User/AddFamily", "/User/Delete/1" })
+                "/Events/CategoryDashboard", "/Events/VCLDashboard", "/User/AccountManage", "/User/AddFamily" })
             {
                 Assert.Equal("/Security/Login?msg=Please login to continue", Site.Location(site.Get(page)));
             }
+            string name = Site.Word();
+            foreach (string save in new[] { "/Events/SaveCategory", "/Events/SaveEvent", "/Events/SaveVCL", "/User/Edit", "/User/AddFamilyMem", "/User/Delete/1" })
+            {
+                Assert.Equal("/Security/Login?msg=Please login to continue", Site.Location(site.Post(save, "__RequestVerificationToken", site.Token("/Security/Login"),
+                    "name", name, "eventName", name, "list_desc", name, "status", "Active", "newfirst", name, "email", Site.Email())));
+            }
+            Assert.Equal("0|0|0", Site.Sql("select (select count(*) from EVENT_CAT where EVENT_CAT_NAME = '" + name + "'), (select count(*) from EVENT where NAME = '"
+                + name + "'), (select count(*) from VOLUNTEER_CONTROL_LIST where LIST_DESC = '" + name + "');"));
         }
     }
 }

@@ -57,10 +57,15 @@ namespace ElteNix.Tests
             return WebUtility.UrlDecode(response.Headers.Location.OriginalString);
         }
 
+        /// <summary>The anti-forgery token of the form on a page.</summary>
+        public string Token(string path)
+        {
+            return Regex.Match(Page(path), "name=\"__RequestVerificationToken\" type=\"hidden\" value=\"([^\"]+)\"").Groups[1].Value;
+        }
+
         public HttpResponseMessage Login(string username, string password)
         {
-            string token = Regex.Match(Page("/Security/Login"), "name=\"__RequestVerificationToken\" type=\"hidden\" value=\"([^\"]+)\"").Groups[1].Value;
-            return Post("/Security/ProcessingLogin", "__RequestVerificationToken", token, "username", username, "password", password, "ReturnUrl", "");
+            return Post("/Security/ProcessingLogin", "__RequestVerificationToken", Token("/Security/Login"), "username", username, "password", password, "ReturnUrl", "");
         }
 
         /// <summary>Signs up through Security/Create and returns what that page shows.</summary>

@@ -45,6 +45,13 @@ namespace ElteNix.Tests
             Assert.Equal("Field Updated", Edit(site, "newpassword", "pw2", "confirmnewpassword", "pw2"));
             Assert.Contains("Invalid Login Credentials", Site.Body(new Site().Login(email, "pw1")));
             Assert.Equal("/Events/Portal", Site.Location(new Site().Login(email, "pw2")));
+
+            string other = new Site().NewUser(), unused = Site.Email();
+            Assert.Equal("Phone numbers do not match", Edit(site, "newphone", "5551112222", "confirmnewphone", "5553334444"));
+            Assert.Equal("Emails do not match", Edit(site, "newemail", unused, "confirmnewemail", Site.Email()));
+            Assert.Equal("Email address is already in use", Edit(site, "newemail", other, "confirmnewemail", other));
+            Assert.Contains("<dd>5559876543</dd>", site.Page("/User/AccountManage"));
+            Assert.Equal("1|0", Site.Sql("select count(*), (select count(*) from \"USER\" where USERNAME = '" + unused + "') from \"USER\" where USERNAME = '" + other + "';"));
         }
 
         [Fact]
@@ -59,12 +66,18 @@ namespace ElteNix.Tests
                 "firstName", "Kid", "lastName", "Lee", "phoneNumber", "555 222 3333")));
 
             string family = site.Page("/User/AddFamily");
+            Assert.Contains("Passwords do not match", family);
             Assert.Contains(member, family);
             Assert.Contains("Kid Lee", family);
             Assert.Contains("action=\"/User/AddFamilyMem\"", family);
             Assert.Equal("0", Site.Sql("select count(*) from \"USER\" where USERNAME = '" + refused + "';"));
             Assert.Equal("user", Site.Sql("select ROLE_NAME from USER_ROLE r join \"USER\" u on u.USER_ID = r.USER_ID where u.USERNAME = '" + member + "';"));
             Assert.Equal("/Events/Portal", Site.Location(new Site().Login(member, "pw9")));
+
+            Assert.Equal("/User/AddFamily", Site.Location(site.Post("/User/AddFamilyMem", "email", member, "password", "pw7", "confirm", "pw7",
+                "firstName", "Kid", "lastName", "Lee", "phoneNumber", "555 222 3333")));
+            Assert.Contains("Username is already in use", site.Page("/User/AddFamily"));
+            Assert.Equal("1", Site.Sql("select count(*) from \"USER\" where USERNAME = '" + member + "';"));
         }
 
         [Fact]
@@ -81,10 +94,12 @@ namespace ElteNix.Tests
             int evt = site.Event(Site.Word(), site.Category(Site.Word()));
             Site.Sql("insert into EVENT_SIGNUP (EVENT_ID, USER_ID, GUEST_FLAG, NUM_GUESTS, STATUS, CREATED_DATE, LAST_MOD_DATE) values "
                 + "(" + evt + ", " + memberId + ", 0, 0, 'Active', '2030-01-01', '2030-01-01'), (" + evt + ", " + otherId + ", 0, 0, 'Active', '2030-01-01', '2030-01-01');");
-            Assert.Contains("href=\"/User/Delete/" + memberId + "\"", site.Page("/User/AddFamily"));
+            Assert.Contains("action=\"/User/Delete/" + memberId + "\"", site.Page("/User/AddFamily"));
 
-            Assert.Equal("/User/AddFamily", Site.Location(site.Get("/User/Delete/" + memberId)));
-            Assert.Equal("/User/AddFamily", Site.Location(site.Get("/User/Delete/" + otherId)));
+            Assert.Equal(System.Net.HttpStatusCode.NotFound, site.Get("/User/Delete/" + memberId).StatusCode);
+            Assert.Equal("Active", Site.Sql("select STATUS from \"USER\" where USER_ID = " + memberId + ";"));
+            Assert.Equal("/User/AddFamily", Site.Location(site.Post("/User/Delete/" + memberId, "__RequestVerificationToken", site.Token("/User/AddFamily"))));
+            Assert.Equal("/User/AddFamily", Site.Location(site.Post("/User/Delete/" + otherId, "__RequestVerificationToken", site.Token("/User/AddFamily"))));
             Assert.Equal("Inactive|0", Site.Sql("select STATUS, (select count(*) from EVENT_SIGNUP where USER_ID = " + memberId + ") from \"USER\" where USER_ID = " + memberId + ";"));
             Assert.Equal("Active|1", Site.Sql("select STATUS, (select count(*) from EVENT_SIGNUP where USER_ID = " + otherId + ") from \"USER\" where USER_ID = " + otherId + ";"));
         }
@@ -98,6 +113,10 @@ namespace ElteNix.Tests
                 "contact.FIRST_NAME", first, "contact.LAST_NAME", "Roe", "contact.EMAIL", email)));
             Assert.Equal(first + "|Roe", Site.Sql("select c.FIRST_NAME, c.LAST_NAME from USER_CONTACT c join \"USER\" u on u.USER_ID = c.USER_ID where u.USERNAME = '" + email + "';"));
             Assert.Equal("/Events/Portal", Site.Location(site.Login(email, "pw5")));
+
+            string id = Site.Sql("select USER_ID from \"USER\" where USERNAME = '" + email + "';");
+            Assert.Contains("User saved", Site.Body(site.Post("/User/Save", "user.USER_ID", id, "contact.FIRST_NAME", "Rex")));
+            Assert.Equal("Rex|Roe", Site.Sql("select FIRST_NAME, LAST_NAME from USER_CONTACT where USER_ID = " + id + ";"));
         }
     }
 }

@@ -68,6 +68,13 @@ namespace ElteNix.Controllers
         //allows the login user to enter in another email to be attached to the same family account
         public ActionResult AddFamilyMem()
         {
+            if (Session["userid"] == null)
+            {
+                return RedirectToAction("Login", "Security", new
+                {
+                    msg = "Please login to continue"
+                });
+            }
             string email = Request["email"];
             string password = Request["password"];
             string confirmation = Request["confirm"];
@@ -113,7 +120,7 @@ namespace ElteNix.Controllers
             string pass = UserHelper.getPasswordSaltHash(Request["password"]);
             using (pellavan_dbEntities ctx = new pellavan_dbEntities())
             {
-                if (passwords == true && emailanotblank == true && emailb == true && phoneok == true)
+                if (passwords == true && emailanotblank == true && emailb == true && phoneok == true && newUser.isAvailableUsername(email))
                 {
                     USER user2a = new USER();
                     //new user information
@@ -161,27 +168,27 @@ namespace ElteNix.Controllers
                 {
                     if (!passwords)
                     {
-                        ViewBag.Message = "Passwords do not match";
+                        TempData["Message"] = "Passwords do not match";
                         return RedirectToAction("AddFamily", "User");
                     }
                     if (!emailanotblank)
                     {
-                        ViewBag.Message = "First name and last name are required";
+                        TempData["Message"] = "First name and last name are required";
                         return RedirectToAction("AddFamily", "User");
                     }
                     if (!emailb)
                     {
-                        ViewBag.Message = "Email format is not correct (e.g user@mail.com)";
+                        TempData["Message"] = "Email format is not correct (e.g user@mail.com)";
                         return RedirectToAction("AddFamily", "User");
                     }
                     if (!phoneok)
                     {
-                        ViewBag.Message = "Phone number ";
+                        TempData["Message"] = "Phone number ";
                         return RedirectToAction("AddFamily", "User");
                     }
                     else
                     {
-                        ViewBag.Message = "Username is already in use";
+                        TempData["Message"] = "Username is already in use";
                         return RedirectToAction("AddFamily", "User");
                     }
 
@@ -195,6 +202,13 @@ namespace ElteNix.Controllers
 
         public ActionResult Edit()
         {
+            if (Session["userid"] == null)
+            {
+                return RedirectToAction("Login", "Security", new
+                {
+                    msg = "Please login to continue"
+                });
+            }
             UserViewModel user = new UserViewModel();
             string phone = Request["newphone"];
             string confirmphone = Request["confirmnewphone"];
@@ -216,7 +230,7 @@ namespace ElteNix.Controllers
             RegexUtilities R = new RegexUtilities();
 
             bool Goodemail = R.IsValidEmail(email1);
-            if ((String.IsNullOrEmpty(phone) || (phone == confirmphone)) || (phone.Length >= 10 && phone.Length <= 32))
+            if (String.IsNullOrEmpty(phone) || (phone == confirmphone && phone.Length >= 10 && phone.Length <= 32))
             {
                 phoneok = true;
             }
@@ -225,7 +239,7 @@ namespace ElteNix.Controllers
                 messageStatus = "Phone numbers do not match";
                 return RedirectToAction("AccountManage", "User", new { errmsg = messageStatus });
             }
-            if ((email1 == email2 || String.IsNullOrEmpty(email1)) | Goodemail)
+            if (String.IsNullOrEmpty(email1) || (email1 == email2 && Goodemail))
             {
                 emailch = true;
             }
@@ -245,7 +259,7 @@ namespace ElteNix.Controllers
             }
             emailav = user.isAvailableUsername(email1);
 
-            if ((emailav == false) && (emailch == false))
+            if ((emailav == false) && !String.IsNullOrEmpty(email1))
             {
                 messageStatus = "Email address is already in use";
                 return RedirectToAction("AccountManage", "User", new { errmsg = messageStatus });
@@ -266,6 +280,8 @@ namespace ElteNix.Controllers
         }
 
         //delete a user attached to the sames family. 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult Delete(int id)
         {
             if (Session["userid"] == null)

@@ -39,16 +39,21 @@ namespace ElteNix.Helpers
 
                     SmtpServer.UseDefaultCredentials = false;
 
-                    // Send email
-                    SmtpServer.Send(mailer);
+                    // Send email, then release the message and the client
+                    using (mailer)
+                    using (SmtpServer)
+                    {
+                        SmtpServer.Send(mailer);
+                    }
                 }
-                // If there was some kind of error, build a description of it
+                // If there was some kind of error, build a description of it and hand it to the caller
                 catch (Exception e)
                 {
                     string body = "Error attempting to send email to " + to + ". " +
                         "\nThe email message trying to be sent is: " + message +
                         "\n\nError Message: " +
                         "\n" + e.ToString();
+                    throw new SmtpException(body, e);
                 }
             }
             else

@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel.DataAnnotations;
+using System.Linq;
 using System.Web;
 
 namespace ElteNix.Models
@@ -12,7 +13,11 @@ namespace ElteNix.Models
             int returnID = 0;
             if (user.user.USER_ID != 0)
             {
-                UserContactUpdate(user.contact);
+                returnID = UserContactUpdate(user.contact);
+            }
+            else
+            {
+                returnID = UserContactInsert(user.contact);
             }
             return returnID;
         }
@@ -38,7 +43,7 @@ namespace ElteNix.Models
 
                 fcEnt.USER_CONTACT.Add(addContact);
                 fcEnt.SaveChanges();
-                returnID = addContact.USER_ID;
+                returnID = addContact.USER_CONTACT_ID;
             }
             return returnID;
         }
@@ -49,8 +54,8 @@ namespace ElteNix.Models
 
             using (pellavan_dbEntities fcEnt = new pellavan_dbEntities())
             {
-                // update contact
-                USER_CONTACT addContact = new USER_CONTACT();
+                // update the user's contact; a user without one gets a new row
+                USER_CONTACT addContact = fcEnt.USER_CONTACT.FirstOrDefault(c => c.USER_ID == contact.USER_ID) ?? fcEnt.USER_CONTACT.Add(new USER_CONTACT());
 
                 if (!string.IsNullOrEmpty(contact.USER_ID.ToString())
                     || contact.USER_ID > 0)
@@ -79,7 +84,6 @@ namespace ElteNix.Models
                     addContact.CARRIER = contact.CARRIER;
                 }
                 
-                fcEnt.USER_CONTACT.Add(addContact);
                 fcEnt.SaveChanges();
 
                 returnID = addContact.USER_CONTACT_ID;

@@ -16,7 +16,7 @@ namespace ElteNix.Models
             }
             else
             {
-                insertEvtPref(evtpref.userEventPref);
+                evtpref.userEventPref.PREF_ID = insertEvtPref(evtpref.userEventPref);
             }
             results = evtpref.userEventPref.PREF_ID;
             return results;
@@ -50,8 +50,8 @@ namespace ElteNix.Models
             int results = 0;
             using (pellavan_dbEntities fcEnt = new pellavan_dbEntities())
             {
-                // update event preference
-                USER_EVENT_PREF addEventPref = new USER_EVENT_PREF();
+                // update event preference; an id with no stored row adds a new one
+                USER_EVENT_PREF addEventPref = fcEnt.USER_EVENT_PREF.Find(evtPref.PREF_ID) ?? fcEnt.USER_EVENT_PREF.Add(new USER_EVENT_PREF());
 
                 if (evtPref.EVENT_CAT_ID > 0
                     || !string.IsNullOrEmpty(evtPref.EVENT_CAT_ID.ToString()))
@@ -73,7 +73,6 @@ namespace ElteNix.Models
                 }
            
                 
-                fcEnt.USER_EVENT_PREF.Add(addEventPref);
                 fcEnt.SaveChanges();
                 results = addEventPref.PREF_ID;
 

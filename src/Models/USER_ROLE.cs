@@ -11,13 +11,13 @@ namespace ElteNix.Models
         public int SaveUserRole(UserRoleModel userRole)
         {
             int returnID = 0;
-            if(userRole.User.USER_ID != 0)
+            if(userRole.User_Role.USER_ROLE_ID != 0)
             {
                 UserRoleUpdate(userRole.User_Role);
             }
             else
             {
-                UserRoleInsert(userRole.User_Role);
+                userRole.User_Role.USER_ROLE_ID = UserRoleInsert(userRole.User_Role);
             }
             returnID = userRole.User_Role.USER_ROLE_ID;
 
@@ -42,7 +42,7 @@ namespace ElteNix.Models
 
                 fcEnt.USER_ROLE.Add(addUser_Role);
                 fcEnt.SaveChanges();
-                returnID = addUser_Role.USER_ID;
+                returnID = addUser_Role.USER_ROLE_ID;
             }
             return returnID;
         }
@@ -53,7 +53,8 @@ namespace ElteNix.Models
 
             using(pellavan_dbEntities fcEnt = new pellavan_dbEntities())
             {
-                USER_ROLE addUser_Role = new USER_ROLE();
+                // an id with no stored row adds a new one
+                USER_ROLE addUser_Role = fcEnt.USER_ROLE.Find(user_role.USER_ROLE_ID) ?? fcEnt.USER_ROLE.Add(new USER_ROLE());
 
                 if(!string.IsNullOrEmpty(user_role.ROLE_NAME))
                 {
@@ -77,7 +78,6 @@ namespace ElteNix.Models
                     addUser_Role.ORG_ID = user_role.ORG_ID;
                 }
 
-                fcEnt.USER_ROLE.Add(addUser_Role);
                 fcEnt.SaveChanges();
                 returnID = addUser_Role.USER_ID;
             }

@@ -91,6 +91,10 @@ namespace ElteNix.Models
                                    where u.USERNAME == username
                                    select u);
                     user = results.FirstOrDefault();
+                    if (user == null)
+                    {
+                        return;
+                    }
                     user.PASSWORD = UserHelper.getPasswordSaltHash(pw);
                     db.SaveChanges();
                 }
@@ -114,6 +118,10 @@ namespace ElteNix.Models
 
             UserViewModel user = new UserViewModel();
             user.user = this.getUserObject(username);
+            if (user.user == null)
+            {
+                return;
+            }
 
             string hashedPw = Helpers.UserHelper.getPasswordSaltHash(tempPw);
             using (pellavan_dbEntities db = new pellavan_dbEntities())
