@@ -90,10 +90,10 @@ namespace ElteNix.Tests
             {
                 Assert.Equal("/Security/Login?msg=Please login to continue", Site.Location(site.Get(page)));
             }
-            string name = Site.Word();
+            string name = Site.Word(), token = site.Token("/Security/Login");
             foreach (string save in new[] { "/Events/SaveCategory", "/Events/SaveEvent", "/Events/SaveVCL", "/User/Edit", "/User/AddFamilyMem", "/User/Delete/1" })
             {
-                Assert.Equal("/Security/Login?msg=Please login to continue", Site.Location(site.Post(save, "__RequestVerificationToken", site.Token("/Security/Login"),
+                Assert.Equal("/Security/Login?msg=Please login to continue", Site.Location(site.Post(save, "__RequestVerificationToken", token,
                     "name", name, "eventName", name, "list_desc", name, "status", "Active", "newfirst", name, "email", Site.Email())));
             }
             Assert.Equal("0|0|0", Site.Sql("select (select count(*) from EVENT_CAT where EVENT_CAT_NAME = '" + name + "'), (select count(*) from EVENT where NAME = '"

@@ -98,8 +98,9 @@ namespace ElteNix.Tests
 
             Assert.Equal(System.Net.HttpStatusCode.NotFound, site.Get("/User/Delete/" + memberId).StatusCode);
             Assert.Equal("Active", Site.Sql("select STATUS from \"USER\" where USER_ID = " + memberId + ";"));
-            Assert.Equal("/User/AddFamily", Site.Location(site.Post("/User/Delete/" + memberId, "__RequestVerificationToken", site.Token("/User/AddFamily"))));
-            Assert.Equal("/User/AddFamily", Site.Location(site.Post("/User/Delete/" + otherId, "__RequestVerificationToken", site.Token("/User/AddFamily"))));
+            string token = site.Token("/User/AddFamily");
+            Assert.Equal("/User/AddFamily", Site.Location(site.Post("/User/Delete/" + memberId, "__RequestVerificationToken", token)));
+            Assert.Equal("/User/AddFamily", Site.Location(site.Post("/User/Delete/" + otherId, "__RequestVerificationToken", token)));
             Assert.Equal("Inactive|0", Site.Sql("select STATUS, (select count(*) from EVENT_SIGNUP where USER_ID = " + memberId + ") from \"USER\" where USER_ID = " + memberId + ";"));
             Assert.Equal("Active|1", Site.Sql("select STATUS, (select count(*) from EVENT_SIGNUP where USER_ID = " + otherId + ") from \"USER\" where USER_ID = " + otherId + ";"));
         }
