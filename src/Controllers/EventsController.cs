@@ -132,12 +132,11 @@ namespace ElteNix.Controllers
                 return RedirectToAction("Login", "Security", new { msg = "Please login to continue" });
             }
             EVENT _event = new EVENT();
-            int retVal=0;
 
             _event.NAME = Request["eventName"];
             _event.EVENT_CAT_ID = int.Parse(Request["eventCategory"]);
             _event.EVENT_DESC = Request["eventDescription"];
-            _event.OWNER_ID = Convert.ToInt32(Session["userid"].ToString());
+            _event.OWNER_ID = Convert.ToInt32(Session["userid"]);
             _event.START_DATE = DateTime.Parse(Request["eventStartDate"]);
             _event.END_DATE = DateTime.Parse(Request["eventEndDate"]);
             _event.STATUS = "Active";
@@ -148,7 +147,7 @@ namespace ElteNix.Controllers
             _event.VCL_ID = int.Parse(Request["eventVLC"]);
             _event.EVENT_ID = string.IsNullOrEmpty(Request["eventId"]) ? 0 : int.Parse(Request["eventId"]);
 
-            retVal = _event.SaveEvent(_event);
+            _event.SaveEvent(_event);
 
             return RedirectToAction("Index", "Events");
         }
@@ -206,13 +205,10 @@ namespace ElteNix.Controllers
             EVENT_CAT eCat = new EVENT_CAT();
             eCat.EVENT_CAT_NAME = Request["name"];
             eCat.EVENT_CAT_DESC = Request["description"];
-            eCat.STATUS = Request["status"]; ;
+            eCat.STATUS = Request["status"];
             eCat.VCL_ID = string.IsNullOrEmpty(Request["vclList"]) ? 0 : int.Parse(Request["vclList"]);
 
-            eventViewModel vm = new eventViewModel();
-            vm.eventCat = eCat;
-
-            int retVal = eCat.saveEventCat(vm.eventCat);            
+            eCat.saveEventCat(eCat);
 
             return View("CategoryDashboard", eCat.getAllCategories());
         }
@@ -263,7 +259,6 @@ namespace ElteNix.Controllers
             string[] allKeyAry = nv.AllKeys;
             for (int i = 0; i < allKeyAry.Length; i++)
             {
-                string[] grp = nv.GetValues(allKeyAry[i]);
                 if(nv[i].Contains("memberList_"))
                 {                    
                     string[] s = nv[i].Split('_');

@@ -140,8 +140,8 @@ namespace ElteNix.Models
         public int VCL_ID { get; set; }
 
         /// <summary>
-        /// Virtual lets Entity Framework create lazy-loading proxies. On items from
-        /// getAllCategories, reading these after the context is disposed can throw.
+        /// Virtual would let Entity Framework create lazy-loading proxies, but the context turns
+        /// them off: on items from getAllCategories these stay null.
         /// </summary>
         public virtual ICollection<EVENT> EVENTs { get; set; }
         public virtual VOLUNTEER_CONTROL_LIST VOLUNTEER_CONTROL_LIST { get; set; }

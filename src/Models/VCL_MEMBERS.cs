@@ -16,7 +16,6 @@ namespace ElteNix.Models
         public int saveVCLMembers(VCLViewModel vcl)
         {
 
-            int vclMemberId = 0;
             foreach (VCL_MEMBERS vclMem in vcl.VCLMembers)
             {
 

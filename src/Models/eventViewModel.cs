@@ -18,7 +18,7 @@ namespace ElteNix.Models
         public List<VCLViewModel> VCLViewModels { get; set; }
 
         /// <summary>
-        /// Returns every category unfiltered; the identity Select has no effect on the result.
+        /// Returns every category unfiltered.
         /// </summary>
         public static List<EVENT_CAT> getEventCatForDropdown()
         {
@@ -26,7 +26,7 @@ namespace ElteNix.Models
 
             using (pellavan_dbEntities db = new pellavan_dbEntities())
             {
-                eCat = db.EVENT_CAT.Select(ec => ec).ToList();
+                eCat = db.EVENT_CAT.ToList();
             }
 
             return eCat;
@@ -136,13 +136,13 @@ namespace ElteNix.Models
             }
         }
 
-        public List<EVENT> userEvents(USER name)
+        public List<EVENT> userEvents(USER user)
         {
             using (pellavan_dbEntities db = new pellavan_dbEntities())
             {
                 // Only events starting at or after the current time are returned.
                 List<EVENT> events = (from e in db.EVENT_SIGNUP
-                                      where e.USER_ID == name.USER_ID
+                                      where e.USER_ID == user.USER_ID
                                       join eu in db.EVENTs on e.EVENT_ID equals eu.EVENT_ID
                                       where eu.START_DATE >= System.DateTime.Now
                                       select eu).ToList();
