@@ -45,7 +45,7 @@ namespace ElteNix.Controllers
                 matchPw = true;
             }
             // hashing password for insertion into database
-            string validatedPassword = UserHelper.getPasswordSaltHash(pw);
+            string hashedPassword = UserHelper.getPasswordSaltHash(pw);
             
             // insert into the database first and last name, email, phone number
             using (pellavan_dbEntities entities = new pellavan_dbEntities())
@@ -67,7 +67,7 @@ namespace ElteNix.Controllers
                     USER u = new USER()
                     {
                         USERNAME = Request["email"],             
-                        PASSWORD = validatedPassword,
+                        PASSWORD = hashedPassword,
                         STATUS = "Active",
                         CREATED_DATE = DateTime.Now,
                         LAST_MOD_DATE = DateTime.Now,
@@ -181,9 +181,7 @@ namespace ElteNix.Controllers
                 {
                     user = entities.USERs.Where(u => u.USERNAME == username).FirstOrDefault();
 
-                    DateTime currCheck = DateTime.Now;
-
-                    passwordHash = UserHelper.getPasswordSaltHash(Request["password"]);
+                    passwordHash = UserHelper.getPasswordSaltHash(password);
                     login = entities.USERs.Any(u => u.USERNAME == username && u.PASSWORD == passwordHash);
                     }
                 }
@@ -250,8 +248,7 @@ namespace ElteNix.Controllers
             UserViewModel uvm = new UserViewModel();
             string email = Request["email"].ToString();
             string confirm = Request["confirm"].ToString();
-            bool avail = false;
-            avail = (!uvm.isAvailableUsername(email));
+            bool registered = !uvm.isAvailableUsername(email);
 
 
             if (string.IsNullOrEmpty(email) || (string.IsNullOrEmpty(confirm)))
@@ -259,7 +256,7 @@ namespace ElteNix.Controllers
                 ViewBag.error = "Please enter the email associated with your serve account";
                 return View("ForgotPW");
             }
-            else if ((email == confirm )&& (avail))
+            else if ((email == confirm )&& (registered))
             {
                 uvm.sendReset(email);
                 ViewBag.error = "An email has been sent with a temporary password";

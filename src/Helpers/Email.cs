@@ -12,10 +12,10 @@ namespace ElteNix.Helpers
         public void sendEmail(string to, string subject, string message, string headers = "")
         {
             // Get the stop sending emails key from the web config
-            bool isEmailActive = bool.Parse(WebConfigurationManager.AppSettings["ElteNix.Disable.Email"]);
+            bool isEmailDisabled = bool.Parse(WebConfigurationManager.AppSettings["ElteNix.Disable.Email"]);
 
             // If email is active. i.e. setting in config file is false
-            if (!isEmailActive)
+            if (!isEmailDisabled)
             {
                 try
                 {

@@ -11,16 +11,16 @@ namespace ElteNix.Helpers
     {
         public static string getPasswordSaltHash(string password)
         {
-            string saltHashedPassword = "";
+            string salt = "";
             StringBuilder saltedPassword = new StringBuilder();
             SHA512 sha512 = SHA512.Create();
             string hashedPassword = "";
 
             // Get the salt from wherever key is being stored
-            saltHashedPassword = WebConfigurationManager.AppSettings["DB.Password.Salt"];
+            salt = WebConfigurationManager.AppSettings["DB.Password.Salt"];
 
             saltedPassword.Append(password);
-            saltedPassword.Append(saltHashedPassword);
+            saltedPassword.Append(salt);
 
             byte[] byteHash = sha512.ComputeHash(Encoding.UTF8.GetBytes(saltedPassword.ToString()));
             hashedPassword = Encoding.UTF8.GetString(byteHash);
