@@ -52,13 +52,13 @@ namespace ElteNix.Controllers
             List<UserViewModel> familyList = new List<UserViewModel>();
 
             UserViewModel user = new UserViewModel();
-            UserViewModel user2 = new UserViewModel();
+            UserViewModel current = new UserViewModel();
 
             int userid = Convert.ToInt32(Session["userid"]);
 
-            user2 = user2.joinUserFamily(userid);
+            current = current.joinUserFamily(userid);
 
-            int? famid = user2.user.FAMILY_ID;
+            int? famid = current.user.FAMILY_ID;
 
             familyList = user.getfamily(famid);
 
@@ -85,19 +85,15 @@ namespace ElteNix.Controllers
             phone = new string(phone.Where(char.IsDigit).ToArray());
             //values to check for creation of account
             bool phoneok = false;
-            bool emailanotblank = false;
-            bool emailb = false;
+            bool namesok = false;
+            bool emailok = false;
             bool passwords = false;
             RegexUtilities r = new RegexUtilities();
             UserViewModel newUser = new UserViewModel();
-            UserViewModel user = new UserViewModel();
-            UserViewModel user2 = new UserViewModel();
+            UserViewModel current = new UserViewModel();
             //get the user's family id from the login user
             int userid1 = Convert.ToInt32(Session["userid"]);
-            user2 = user2.joinUserFamily(userid1);
-            int? famGetId = user2.user.FAMILY_ID;
-            user = user.joinUserFamily(famGetId);
-            UserViewModel u = new UserViewModel();
+            current = current.joinUserFamily(userid1);
             bool Goodemail = r.IsValidEmail(email);
             //parsing values to check if it can be used for account creation
             if (password == confirmation)
@@ -106,40 +102,40 @@ namespace ElteNix.Controllers
             }
             if (!String.IsNullOrEmpty(email) & Goodemail == true && email.Length <= 25)
             {
-                emailb = true;
+                emailok = true;
             }
             if (!String.IsNullOrEmpty(last) && !String.IsNullOrEmpty(first) && last.Length <= 25 && first.Length <= 25)
             {
-                emailanotblank = true;
+                namesok = true;
             }
             if (phone.Length >= 10 && phone.Length <= 32)
             {
                 phoneok = true;
             }
-            //converting to pwd encoding2
-            string pass = UserHelper.getPasswordSaltHash(Request["password"]);
+            //hashing the password for the database
+            string hashedPassword = UserHelper.getPasswordSaltHash(password);
             using (pellavan_dbEntities ctx = new pellavan_dbEntities())
             {
-                if (passwords == true && emailanotblank == true && emailb == true && phoneok == true && newUser.isAvailableUsername(email))
+                if (passwords == true && namesok == true && emailok == true && phoneok == true && newUser.isAvailableUsername(email))
                 {
-                    USER user2a = new USER();
+                    USER member = new USER();
                     //new user information
 
-                    user2a.USERNAME = Request["email"];
-                    user2a.PASSWORD = pass;
-                    user2a.STATUS = "Active";
-                    user2a.CREATED_DATE = createDate.getCreateDate();
-                    user2a.LAST_MOD_DATE = createDate.getCreateDate();
+                    member.USERNAME = Request["email"];
+                    member.PASSWORD = hashedPassword;
+                    member.STATUS = "Active";
+                    member.CREATED_DATE = createDate.getCreateDate();
+                    member.LAST_MOD_DATE = createDate.getCreateDate();
                     //same family id as logged in user
-                    user2a.FAMILY_ID = user2.user.FAMILY_ID;
-                    ctx.USERs.Add(user2a);
+                    member.FAMILY_ID = current.user.FAMILY_ID;
+                    ctx.USERs.Add(member);
                     //saves in db 
                     ctx.SaveChanges();
 
                     USER_CONTACT contact = new USER_CONTACT();
 
-                    //user1 contact information
-                    contact.USER_ID = user2a.USER_ID;
+                    //new user contact information
+                    contact.USER_ID = member.USER_ID;
                     contact.FIRST_NAME = Request["firstName"];
                     contact.LAST_NAME = Request["lastName"];
                     contact.EMAIL = Request["email"];
@@ -157,7 +153,7 @@ namespace ElteNix.Controllers
                     role.STATUS = "Active";
                     role.CREATED_DATE = createDate.getCreateDate();
                     role.LAST_MOD_DATE = createDate.getCreateDate();
-                    role.USER_ID = user2a.USER_ID;
+                    role.USER_ID = member.USER_ID;
                     role.ORG_ID = 1;
                     ctx.USER_ROLE.Add(role);
                     //saves in db
@@ -171,12 +167,12 @@ namespace ElteNix.Controllers
                         TempData["Message"] = "Passwords do not match";
                         return RedirectToAction("AddFamily", "User");
                     }
-                    if (!emailanotblank)
+                    if (!namesok)
                     {
                         TempData["Message"] = "First name and last name are required";
                         return RedirectToAction("AddFamily", "User");
                     }
-                    if (!emailb)
+                    if (!emailok)
                     {
                         TempData["Message"] = "Email format is not correct (e.g user@mail.com)";
                         return RedirectToAction("AddFamily", "User");
@@ -219,11 +215,10 @@ namespace ElteNix.Controllers
             string email2 = Request["confirmnewemail"];
             bool emailch = false;
             bool emailav;
-            string test = Request["newpassword"];
-            string test2 = Request["confirmnewpassword"];
+            string password = Request["newpassword"];
+            string confirmpassword = Request["confirmnewpassword"];
             bool passcheck = false;
-            bool names = false;
-            string firstStatus = "";
+            string carrier = "";
             int userid = Convert.ToInt32(Session["userid"]);
             string messageStatus = null;
 
@@ -248,11 +243,11 @@ namespace ElteNix.Controllers
                 messageStatus = "Emails do not match";
                 return RedirectToAction("AccountManage", "User", new { errmsg = messageStatus });
             }
-            if (test == test2 || String.IsNullOrEmpty(test))
+            if (password == confirmpassword || String.IsNullOrEmpty(password))
             {
                 passcheck = true;
             }
-            else if (test != test2)
+            else if (password != confirmpassword)
             {
                 messageStatus = "Passwords do not match";
                 return RedirectToAction("AccountManage", "User", new { errmsg = messageStatus });
@@ -267,7 +262,7 @@ namespace ElteNix.Controllers
 
             if (passcheck && phoneok && emailch)
             {
-                user.UpdateUserInfo(userid, email1, phone, firstStatus, firstname, lastname, test);
+                user.UpdateUserInfo(userid, email1, phone, carrier, firstname, lastname, password);
                 messageStatus = "Field Updated";
                 return RedirectToAction("AccountManage", "User", new { errmsg = messageStatus });
 

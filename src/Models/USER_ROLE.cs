@@ -102,12 +102,12 @@ namespace ElteNix.Models
         public ORGANIZATION Organization { get; set; }
         public USER User { get; set; }
 
-        public int UserOrganizationAdd(USER_ROLE userRoleID, ORGANIZATION organization)
+        public int UserOrganizationAdd(USER_ROLE userRole, ORGANIZATION organization)
         {
             int result = 0;
             using (pellavan_dbEntities fcEnt = new pellavan_dbEntities())
             {
-                fcEnt.USER_ROLE.Add(userRoleID);
+                fcEnt.USER_ROLE.Add(userRole);
                 fcEnt.SaveChanges();
 
                 ORGANIZATION addOrg = new ORGANIZATION

@@ -255,8 +255,7 @@ namespace ElteNix.Models
         { 
             using (pellavan_dbEntities db = new pellavan_dbEntities())
             {
-                var userentity = db.USERs.Where(u => u.USER_ID == id).FirstOrDefault();
-                USER user = userentity;
+                USER user = db.USERs.Where(u => u.USER_ID == id).FirstOrDefault();
 
                 //if the field is not null or empty, then update
                 if (!string.IsNullOrEmpty(username))
@@ -268,8 +267,7 @@ namespace ElteNix.Models
                     user.PASSWORD = UserHelper.getPasswordSaltHash(password);
                 }
 
-                var contactEntity = db.USER_CONTACT.Where(u => u.USER_ID == id).FirstOrDefault();
-                USER_CONTACT contact = contactEntity;
+                USER_CONTACT contact = db.USER_CONTACT.Where(u => u.USER_ID == id).FirstOrDefault();
 
                 //if the field is not null or empty, then update
                 if (!string.IsNullOrEmpty(phone))
